@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ImmersiveModeInitializer : MonoBehaviour {
+
+	void Awake() {
+		// Runs once for each object this script is on.
+		ImmersiveMode.AddCurrentActivity();
+	}
+
+}
