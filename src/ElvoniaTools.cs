@@ -600,7 +600,7 @@ public class ElvoniaTools : MonoBehaviour
 		}
 	}
 	
-	public void AddScore(float howMuch, AudioClip scoreSound)
+	public void AddScore(float howMuch, AudioClip scoreSound = null)
 	{
 		score = score + GetAdjustedScore(howMuch);
 		if(score<0)score = 0;
