@@ -793,7 +793,8 @@ public class ElvoniaTools : MonoBehaviour
 	public void PromoShow()
 	{
 		//call this to show a promo
-		BroadcastMessage("PromoShow", SendMessageOptions.DontRequireReceiver);	
+		PromoControl promoControl = FindObjectOfType(typeof(PromoControl)) as PromoControl;
+		if(promoControl) promoControl.PromoShow();
 	}
 	
 	public void PromoGet()

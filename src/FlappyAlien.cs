@@ -82,8 +82,9 @@ public class FlappyAlien : MonoBehaviour {
 		gameObject.BroadcastMessage("SetScrollSpeed", scrollSpeed, SendMessageOptions.DontRequireReceiver);
 	}
 	void GameOver () {
-		// Only the first GameOver per run changes state, so repeated calls do not reshow the menu.
-		if (elvoniaTools.state != "playing") {
+		// ElvoniaTools.GameOver sets gameOver before it broadcasts, and broadcasts once per round,
+		// so the menu shows once a round.
+		if (elvoniaTools.state != "gameOver") {
 			return;
 		}
 		elvoniaTools.state = "gameOver";

@@ -45,6 +45,11 @@ public class Menu : MonoBehaviour
 		}
 	}
 
+	void Start () 
+	{
+		StartCoroutine( ShowFirstMenu() );
+	}
+
 	IEnumerator ShowFirstMenu() 
 	{
 		Transform fadeMenu = MenuTransform( "Black" );

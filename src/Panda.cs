@@ -25,6 +25,7 @@ public class Panda : MonoBehaviour {
 		
 		Invoke("ShowTitle",4f);
 		origScrollSpeed = scrollSpeed;
+		InvokeRepeating("UpdateScrollSpeed",1f,1f);
 		gameObject.BroadcastMessage("SetScrollSpeed",scrollSpeed,SendMessageOptions.DontRequireReceiver);
 		elvoniaTools.OrientationInit(true,false);
 	}
