@@ -472,7 +472,7 @@ public class ElvoniaTools : MonoBehaviour
 	
 	void SocialInit()
 	{
-		
+		Social.localUser.Authenticate(SocialProcessAuthentication);
 	}
 	
 	
@@ -898,6 +898,7 @@ public class ElvoniaTools : MonoBehaviour
 	//SHARING FUNCTIONS
 	public void ImageShare(string subjectTitle, string textForSharing)
 	{	
+		StartCoroutine(ImageShareCR(subjectTitle, textForSharing));
 	}
 
 	public IEnumerator ImageShareCR(string subjectTitle, string textForSharing)

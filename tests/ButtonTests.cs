@@ -27,14 +27,6 @@ public class ButtonTests
 		return Object.FindObjectOfType(typeof(Probe)) as Probe;
 	}
 
-	static void Press(GameObject button)
-	{
-		UICamera.selectedObject = button;
-		button.SendMessage("OnPress", true);
-		Engine.Step();
-		button.SendMessage("OnPress", false);
-	}
-
 	[Fact]
 	public void AButtonAppearsAfterItsDelayAndAPressSendsItsName()
 	{
@@ -52,7 +44,7 @@ public class ButtonTests
 		play.SendMessage("OnHover", false);
 		Assert.Equal(new Color(1, 1, 1, 1), play.GetComponent<UISprite>().color);
 
-		Press(play);
+		Games.PressButton(play);
 		Assert.Equal(new[] { "Clicked Play" }, probe.got.ToArray());
 		Assert.Null(UICamera.selectedObject);
 	}
@@ -64,14 +56,14 @@ public class ButtonTests
 		Input.touchSupported = true;
 		World.Run(1.5f);
 
-		Press(GameObject.Find("Play"));
+		Games.PressButton(GameObject.Find("Play"));
 		Assert.False(Games.tools.buttonReady);
-		Press(GameObject.Find("Other"));
+		Games.PressButton(GameObject.Find("Other"));
 		Assert.Equal(new[] { "Clicked Play" }, probe.got.ToArray());
 
 		World.Run(0.5f);
 		Assert.True(Games.tools.buttonReady);
-		Press(GameObject.Find("Other"));
+		Games.PressButton(GameObject.Find("Other"));
 		Assert.Equal(new[] { "Clicked Play", "Clicked Other" }, probe.got.ToArray());
 	}
 

@@ -60,6 +60,15 @@ static class Games
 
 	public static bool IsShown(string name) { return Shown().Contains(name); }
 
+	// A press of an eUIButton as NGUI makes it: selected, pressed for a frame, released.
+	public static void PressButton(GameObject button)
+	{
+		UICamera.selectedObject = button;
+		button.SendMessage("OnPress", true);
+		Engine.Step();
+		button.SendMessage("OnPress", false);
+	}
+
 	// A click, then the half second the controllers' own button lock lasts.
 	public static void Press(string button)
 	{
@@ -90,6 +99,12 @@ class Probe : MonoBehaviour
 	void UpdateUpgrade() { got.Add("UpdateUpgrade"); }
 	void GoToPromo() { got.Add("GoToPromo"); }
 	void ButtonClicked(string button) { got.Add("Clicked " + button); }
+	void ChangeFrequency(float value) { got.Add("ChangeFrequency " + value); }
+	void PauseMenu() { got.Add("PauseMenu"); }
+	void QuitMenu() { got.Add("QuitMenu"); }
+	void ReturnMenu() { got.Add("ReturnMenu"); }
+	void RefreshDisplay() { got.Add("RefreshDisplay"); }
+	void SetXPLevels() { got.Add("SetXPLevels"); }
 
 	public static Probe Under(GameObject parent, string name = "Probe")
 	{
