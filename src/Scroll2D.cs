@@ -43,10 +43,7 @@ public class Scroll2D : MonoBehaviour
 		xRange = new Vector2(transform.position.x - wrapDistance, transform.position.x + wrapDistance);
 	}
 
-	/// <summary>
-	/// Unity never calls this name; only Start sets xRange.
-	/// </summary>
-	void OnEnabled()
+	void OnEnable()
 	{
 		xRange = new Vector2(transform.position.x - wrapDistance, transform.position.x + wrapDistance);
 	}

@@ -35,7 +35,7 @@ public class ScrollWithCamera : MonoBehaviour {
 		ResetStartX();
 	}
 	
-	void OnEnabled () {
+	void OnEnable () {
 		ResetStartX();
 		
 	}
