@@ -8,7 +8,11 @@ static class Level
 	public static ElvoniaTools Start(string state = "playing")
 	{
 		World.Reset();
-		Engine.AddScene("Demo", () => World.Make("GameControl"));
+		Engine.AddScene("Demo", () =>
+		{
+			World.Make("GameControl");
+			World.Make("Main Camera", null, "MainCamera").AddComponent<Camera>();
+		});
 		ElvoniaTools et = World.Boot("Demo", e =>
 			e.onscreenScorePrefab = Engine.Prefab("OnscreenScore", p => p.AddComponent<UIOnScreenScore>().myTextMesh = p.AddComponent<TextMesh>()).transform);
 		World.Run(0.05f);
