@@ -334,7 +334,7 @@ namespace UnityEngine
 				while (invokes.Contains(i) && i.time <= Time.time && guard++ < 1000)
 				{
 					if (i.rate < 0) invokes.Remove(i);
-					else i.time += Math.Max(i.rate, frameTime);
+					else i.time += i.rate > 0 ? i.rate : frameTime;
 					if (!i.target.isDestroyed) Messages.Call(i.target, i.method, false, null);
 				}
 			}
