@@ -105,6 +105,8 @@ class Probe : MonoBehaviour
 	void ReturnMenu() { got.Add("ReturnMenu"); }
 	void RefreshDisplay() { got.Add("RefreshDisplay"); }
 	void SetXPLevels() { got.Add("SetXPLevels"); }
+	void ShowHint() { got.Add("ShowHint"); }
+	void ElvoniaOffset() { got.Add("ElvoniaOffset"); }
 
 	public static Probe Under(GameObject parent, string name = "Probe")
 	{
