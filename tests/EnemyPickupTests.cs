@@ -152,7 +152,6 @@ public class EnemyPickupTests
 			p.collectObject = Engine.Prefab("Sparkle").transform;
 		});
 		door.transform.parent = parent;
-		Probe reward = parent.gameObject.AddComponent<Probe>();
 		GameObject player = World.Make("Player");
 		GameObject hand = World.Make("Hand", player.transform);
 

@@ -37,6 +37,8 @@ public class FlappyPandaTests
 		Assert.Contains("Start", Games.Shown());
 		Assert.Equal("title", et.state);
 		Assert.Equal(new[] { "Clicked Restart", "ElvoniaReset" }, probe.got.ToArray());
+		Games.control.BroadcastMessage("MoreGames");
+		Assert.Contains("moregames.example", Application.lastExternalEval);
 	}
 
 	[Fact]
