@@ -177,7 +177,6 @@ static class Program
 		menus.AddComponent<Menu>();
 		foreach (string[] entry in MenuTable())
 		{
-			if (menus.transform.Cast<Transform>().Any(m => m.name == entry[0])) continue;
 			GameObject menu = Make(entry[0], menus.transform);
 			menu.AddComponent<UITweener>();
 			for (int b = 1; b < entry.Length; b++) Make(entry[b], menu.transform).AddComponent<eUIButton>();

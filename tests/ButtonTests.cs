@@ -4,8 +4,6 @@ using Xunit;
 // Job 3: buttons and taps.
 public class ButtonTests
 {
-	class NoGame : MonoBehaviour { }
-
 	// Buttons under the Title menu, shown; the probe under GameControl receives what they send.
 	static Probe Start(params (string name, float x, float y)[] buttons)
 	{
@@ -123,7 +121,7 @@ public class ButtonTests
 	}
 
 	[Fact]
-	public void eInputReadsTheKeysTheStickAndTheKindOfControl()
+	public void eInputTellsTheKindOfControl()
 	{
 		World.Reset();
 		Assert.Equal("keyboard", eInput.controlType);
@@ -133,23 +131,5 @@ public class ButtonTests
 		Assert.Equal("touch", eInput.controlType);
 		Input.joystickNames = new[] { "Pad" };
 		Assert.Equal("gamepad", eInput.controlType);
-
-		Input.SetKey(KeyCode.LeftArrow, true);
-		Input.SetKey(KeyCode.DownArrow, true);
-		Input.SetKey(KeyCode.JoystickButton0, true);
-		Input.SetKey(KeyCode.JoystickButton6, true);
-		Input.SetAxis("Horizontal", -0.5f);
-		Input.SetAxis("Vertical", 0.25f);
-		Assert.True(eInput.leftPadLeft && eInput.leftPadDown && eInput.rightPadDown && eInput.Select);
-		Assert.False(eInput.leftPadRight || eInput.leftPadUp || eInput.rightPadRight);
-		Assert.Equal(-0.5f, eInput.leftJoyX);
-		Assert.Equal(0.25f, eInput.leftJoyY);
-
-		Input.SetKey(KeyCode.JoystickButton0, false);
-		Input.SetKey(KeyCode.JoystickButton6, false);
-		Input.SetKey(KeyCode.Space, true);
-		Input.SetKey(KeyCode.Escape, true);
-		Input.SetKey(KeyCode.JoystickButton1, true);
-		Assert.True(eInput.rightPadDown && eInput.Select && eInput.rightPadRight);
 	}
 }

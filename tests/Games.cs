@@ -58,8 +58,6 @@ static class Games
 		return menu.menus.Where(m => m.gameObject.activeSelf).Select(m => m.name).ToArray();
 	}
 
-	public static bool IsShown(string name) { return Shown().Contains(name); }
-
 	// A press of an eUIButton as NGUI makes it: selected, pressed for a frame, released.
 	public static void PressButton(GameObject button)
 	{
@@ -76,6 +74,9 @@ static class Games
 		World.Run(0.6f);
 	}
 }
+
+// A scene's controller that handles nothing.
+class NoGame : MonoBehaviour { }
 
 // Records the messages that reach it, as any child of GameControl would receive them.
 class Probe : MonoBehaviour

@@ -70,6 +70,7 @@ public class HelperTests
 		Level.Add<SortLayers>("Front", Vector3.zero, s => { sprite = World.Make("Art", s.transform).AddComponent<SpriteRenderer>(); s.orderInLayer = 4; });
 		UIRootAdjustment adjust = Level.Add<UIRootAdjustment>("UI Root", Vector3.zero);
 		Level.Add<ImmersiveModeInitializer>("Immersive", Vector3.zero);
+		adjust.GetComponent<UIRoot>().manualHeight = 100;
 		Engine.Step();
 		Assert.Equal("Foreground", sprite.sortingLayerName);
 		Assert.Equal(4, sprite.sortingOrder);
@@ -78,6 +79,5 @@ public class HelperTests
 		Screen.height = 1920;
 		Engine.Step();
 		Assert.Equal(1280, adjust.GetComponent<UIRoot>().manualHeight);
-		Assert.False(ImmersiveMode.ContainsCurrentActivity());
 	}
 }

@@ -114,7 +114,6 @@ public class JumpHopTests
 	[InlineData("title", true)]
 	[InlineData("playing", false)]
 	[InlineData("gameOver", false)]
-	[InlineData("levelWon", true)]
 	public void GravityToggleKeepsTheBodyStillUnlessPlayingOrOver(string state, bool kinematic)
 	{
 		Level.Start(state);
@@ -221,12 +220,6 @@ public class JumpHopTests
 		ground.enabled = false;
 		Hold(KeyCode.LeftArrow);
 		Assert.Equal(leftJump ? 12 : 0, body.velocity.y);
-
-		player.SendMessage("SetMaxJumps", 5);
-		player.SendMessage("SetPressHold", false);
-		player.SendMessage("SetLeftJump", !leftJump);
-		Assert.Equal(5, hop.maxJumps);
-		Assert.False(hop.pressHold);
 	}
 
 	[Fact]

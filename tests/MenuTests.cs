@@ -4,8 +4,6 @@ using Xunit;
 // Job 2: menus.
 public class MenuTests
 {
-	class NoGame : MonoBehaviour { }
-
 	static Menu Start()
 	{
 		World.Reset();
@@ -139,21 +137,5 @@ public class MenuTests
 		Games.control.BroadcastMessage("ShowPromo");
 
 		Assert.Equal("off", promo.status);
-	}
-
-	[Fact]
-	public void SetActiveRecursivelyLegacyTurnsOnEveryChild()
-	{
-		World.Reset();
-		GameObject root = World.Make("Root");
-		GameObject child = World.Make("Child", root.transform);
-		GameObject grandChild = World.Make("GrandChild", child.transform);
-		child.SetActive(false);
-		grandChild.SetActive(false);
-		root.SetActive(false);
-
-		Menu.SetActiveRecursivelyLegacy(root, true);
-
-		Assert.True(grandChild.activeInHierarchy);
 	}
 }

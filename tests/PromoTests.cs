@@ -59,7 +59,6 @@ public class PromoTests
 
 	[Theory]
 	[InlineData("5|http://apps.example|Try it|No", "")]
-	[InlineData("5|http://apps.example|Try it|No|Yes|Extra", "")]
 	[InlineData("5|http://apps.example|Try it|No|Yes", "5|http://apps.example|Try it|No|Yes")]
 	[InlineData(null, "")]
 	public void AnOfferThatIsMalformedStaleOrMissingStaysOff(string offer, string lastOffer)

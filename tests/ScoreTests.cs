@@ -36,21 +36,20 @@ public class ScoreTests
 	{
 		ElvoniaTools et = Boot();
 		AudioClip ding = new AudioClip("ding");
-		AudioSource effects = et.GetComponentsInChildren<AudioSource>()[1];
 		et.AddScore(10, ding);
 		Assert.Equal(10, et.score);
 		et.SetMultiplier(3);
 		et.AddScore(10, ding);
 		Assert.Equal(40, et.score);
 		Assert.Equal("40", Label("GameScore"));
-		Assert.Equal(new[] { ding, ding }, effects.oneShots.ToArray());
+		Assert.Equal(new[] { ding, ding }, Level.effects.oneShots.ToArray());
 
 		et.SetMultiplier(2);
 		Assert.Equal(3, et.maxMultiplier);
 		et.AddScore(-100, ding);
 		Assert.Equal(0, et.score);
 		Assert.Equal("0", Label("GameScore"));
-		Assert.Equal(2, effects.oneShots.Count);
+		Assert.Equal(2, Level.effects.oneShots.Count);
 	}
 
 	[Fact]

@@ -20,8 +20,6 @@ public class ShopTests
 		return Games.tools;
 	}
 
-	static AudioSource effects { get { return Games.tools.GetComponentsInChildren<AudioSource>()[1]; } }
-
 	[Fact]
 	public void AFreeItemIsAppliedAtOnceAnAffordableOneWaitsAndTooDearOneOnlyAborts()
 	{
@@ -37,14 +35,14 @@ public class ShopTests
 
 		Games.control.BroadcastMessage("CheckItem", "hats_crown");
 		Assert.Equal(string.Empty, et.confirmBuy);
-		Assert.Equal(new[] { abort }, effects.oneShots.ToArray());
+		Assert.Equal(new[] { abort }, Level.effects.oneShots.ToArray());
 
 		Games.control.BroadcastMessage("CheckItem", "hats_witch");
 		Assert.Equal("hats_witch", et.confirmBuy);
 		Assert.Equal(5, et.currency);
 		Games.control.BroadcastMessage("BuyItem", "hats_witch");
 		Assert.Equal(0, et.currency);
-		Assert.Equal(buy, effects.oneShots.Last());
+		Assert.Equal(buy, Level.effects.oneShots.Last());
 		Assert.Equal(0, et.GetItemPrice("hats_witch"));
 		Assert.Equal(0, PlayerPrefs.GetInt("itemhats_witch"));
 		Assert.Equal(0, et.AddItem("hats_witch", 5));
@@ -120,7 +118,7 @@ public class ShopTests
 		World.Run(0.6f);
 		Games.PressButton(item.gameObject);
 		Assert.Equal(2, et.currency);
-		Assert.Equal(abort, effects.oneShots.Last());
+		Assert.Equal(abort, Level.effects.oneShots.Last());
 
 		et.AddCurrency(10);
 		World.Run(0.6f);
@@ -182,8 +180,9 @@ public class ShopTests
 		Assert.Same(witch, hats.hatSprite.sprite);
 		Assert.Equal("hats_witch", PlayerPrefs.GetString("activehat"));
 		Assert.NotNull(GameObject.Find("Puff(Clone)"));
-		Assert.Equal(swap, Games.tools.GetComponentsInChildren<AudioSource>()[1].oneShots.Last());
+		Assert.Equal(swap, Level.effects.oneShots.Last());
 
+		hats.hatSprite.sprite = null;
 		hats.SendMessage("RandomHat");
 		Assert.Contains(hats.hatSprite.sprite, new[] { witch, crown });
 	}
@@ -222,6 +221,7 @@ public class ShopTests
 		World.Run(0.05f);
 		Assert.Equal("Mill2(Clone)", upgrade.currentGO.name);
 		Assert.False(first);
+		probe.got.Clear();
 		probe.SendMessage("RefreshDisplay");
 		Assert.Equal("ChangeFrequency 20", probe.got.Last(g => g.StartsWith("Change")));
 	}

@@ -76,16 +76,14 @@ public class UITweener : MonoBehaviour
 {
 	public int tweenGroup;
 	public bool playedForward;
-	public int plays;
 
 	public void Play(bool forward)
 	{
 		playedForward = forward;
-		plays++;
 		enabled = true;
 	}
 
-	public void Reset() { plays = 0; }
+	public void Reset() { }
 }
 
 public static class UICamera

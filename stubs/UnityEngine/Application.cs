@@ -50,7 +50,6 @@ namespace UnityEngine
 
 		public static string path
 		{
-			get { return file; }
 			set
 			{
 				file = value;
@@ -188,11 +187,8 @@ namespace UnityEngine
 	// A plain stand-in for the platform's sign-in: the local user signs in at once.
 	public class LocalUser
 	{
-		public bool authenticated;
-
 		public void Authenticate(Action<bool> callback)
 		{
-			authenticated = true;
 			callback(true);
 		}
 	}
@@ -213,15 +209,13 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Space, Escape, Return, UpArrow, DownArrow, LeftArrow, RightArrow,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		JoystickButton0, JoystickButton1, JoystickButton2, JoystickButton3, JoystickButton4,
-		JoystickButton5, JoystickButton6, JoystickButton7
+		Space, Escape, UpArrow, DownArrow, LeftArrow, RightArrow, C,
+		JoystickButton0, JoystickButton1, JoystickButton6
 	}
 
-	public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+	public enum DeviceOrientation { Unknown, PortraitUpsideDown, FaceDown }
 
-	public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+	public enum ScreenOrientation { LandscapeLeft, AutoRotation }
 
 	// The keys, buttons and axes the host side holds down.
 	public static class Input

@@ -22,13 +22,9 @@ namespace UnityEngine
 	{
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
-		public bool isKinematic;
 	}
 
-	public class BoxCollider : Component
-	{
-		public Vector3 size = Vector3.one;
-	}
+	public class BoxCollider : Component { }
 
 	public class Collider2D : Behaviour
 	{
@@ -115,14 +111,11 @@ namespace UnityEngine
 		public Collision2D(GameObject other) { gameObject = other; }
 
 		public Transform transform { get { return gameObject.transform; } }
-		public Collider2D collider { get { return gameObject.GetComponent<Collider2D>(); } }
 	}
 
 	public struct RaycastHit2D
 	{
 		public Collider2D collider;
-		public Vector2 point;
-		public float fraction;
 
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
 
@@ -147,7 +140,7 @@ namespace UnityEngine
 				if (c.Intersect(start, end, out fraction) && fraction < bestFraction)
 				{
 					bestFraction = fraction;
-					best = new RaycastHit2D { collider = c, fraction = fraction, point = start + (end - start) * fraction };
+					best = new RaycastHit2D { collider = c };
 				}
 			}
 			return best;
