@@ -27,7 +27,7 @@ public class ColorChanger : MonoBehaviour {
 		InvokeRepeating("UpdateColor",0.01f*changeSpeed,0.01f*changeSpeed);
 		CancelInvoke("ChangeBack");
 		// ChangeBack calls ChangeColor again, which schedules another ChangeBack.
-		Invoke("ChangeBack",changeSpeed*2.0f);
+		if(fadeBack) Invoke("ChangeBack",changeSpeed*2.0f);
 	}
 	
 	void UpdateColor () {

@@ -549,7 +549,7 @@ public class ElvoniaTools : MonoBehaviour
 	
 	public void SocialAddAchievement(string id)
 	{
-		
+		Social.ReportProgress(id,100,SocialProcessScore);
 	}
 	
 	

@@ -48,6 +48,12 @@ public class FlappyAlien : MonoBehaviour {
 		case "Tap" :
 			StartGame();
 			break;
+		case "Resume" :
+			elvoniaTools.PauseGame(false);
+			break;
+		case "Exit" :
+			elvoniaTools.Exit();
+			break;
 		}
 		buttonReady = false;
 		Invoke ("ButtonReady", 0.5f);

@@ -18,11 +18,13 @@ public class Instructions : MonoBehaviour {
 		elvoniaTools = FindObjectOfType(typeof(ElvoniaTools)) as ElvoniaTools;
 		myLabel = GetComponent<UILabel>();
 		// Bundled sayings load first; saved downloaded ones then replace them if long enough.
+		// The saved text is read before the bundle's load saves over it.
+		string savedSayings = PlayerPrefs.GetString("newSayings",string.Empty);
 		var myAsset = Resources.Load<TextAsset>(elvoniaTools.gameName + "Sayings") as TextAsset;
 		if(myAsset){
 			MakeNewList(myAsset.text);
 		}
-		MakeNewList(PlayerPrefs.GetString("newSayings",string.Empty));
+		MakeNewList(savedSayings);
 	}
 	
 	void OnEnable () {
@@ -44,6 +46,7 @@ public class Instructions : MonoBehaviour {
 			}
 		}
 		if(myLabel) myLabel.text = display;
+		elvoniaTools.instruction = display;
 
 		CheckSayings();
 	}

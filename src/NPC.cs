@@ -66,8 +66,9 @@ public class NPC : MonoBehaviour
 		//get the speed we will use
 		startSpeed = speed;
 
-		//get the scale
+		//get the scale and rotation
 		startScale = playerGO.transform.localScale.x;
+		startRot = playerGO.transform.rotation;
 
 		// Runs while state is still "ready" so the first velocity and facing are applied right
 		// away.

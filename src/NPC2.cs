@@ -50,8 +50,9 @@ public class NPC2 : MonoBehaviour
 		//get the speed we will use
 		startSpeed = speed;
 
-		//get the scale
+		//get the scale and rotation
 		startScale = Mathf.Abs(playerGO.transform.localScale.x);
+		startRot = playerGO.transform.rotation;
 
 		// Its SpeedChange has no state guard, so it applies even after death or game over.
 		SpeedChange(speed);

@@ -837,11 +837,13 @@ public class TurkeyBounce : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only the logo variant does anything here: show the screenshot menu, wait about 3 seconds,
-	/// then return to the previous menu.
+	/// Shares a shot of the screen with the score line, the buttons held still while it is taken.
+	/// The logo variant shows the screenshot menu for about a second before the shot and returns
+	/// to the previous menu about 2 seconds after it.
 	/// </summary>
 	IEnumerator DoShare ()
 	{
+		elvoniaTools.screenshot = true;
 		if (showLogo) {
 			gameObject.BroadcastMessage("ShowMenu", "Screenshot", SendMessageOptions.DontRequireReceiver);
 			
@@ -850,6 +852,12 @@ public class TurkeyBounce : MonoBehaviour
 				yield return null;
 			}
 		}
+		
+		// A frame for every button to settle, then the shot at the end of the next.
+		yield return null;
+		elvoniaTools.ImageShare(elvoniaTools.productName, "I just scored " + elvoniaTools.score + " in Zombie Jetpack, see if you can beat me! http://www.elvonia.example/moreapps #zombiejetpack");
+		yield return null;
+		elvoniaTools.screenshot = false;
 		
 		if (showLogo) {
 			float done = Time.realtimeSinceStartup + 2f;

@@ -70,6 +70,7 @@ public class EnemyPickupTests
 			n.dieObject = Engine.Prefab("Poof").transform;
 			n.reuseAfterSeconds = 2;
 			n.attackHP = 3;
+			n.GetComponentInChildren<Animator>().transform.rotation = Quaternion.Euler(0, 0, 10);
 		});
 		GameObject player = Level.Body("Player", new Vector3(0, 1, 0), "Player", "Player", typeof(Hop2D));
 		World.Run(1f);
@@ -94,7 +95,10 @@ public class EnemyPickupTests
 		Assert.False(npc.gameObject.activeSelf);
 
 		npc.gameObject.SetActive(true);
+		Transform art = npc.GetComponentInChildren<Animator>().transform;
+		art.rotation = Quaternion.Euler(0, 0, 90);
 		npc.SendMessage("ElvoniaReset");
+		Assert.Equal(10, art.eulerAngles.z, 3);
 		Assert.True(npc.GetComponent<BoxCollider2D>().enabled);
 		Assert.Equal(-1, Body(npc).velocity.x);
 
@@ -236,7 +240,7 @@ public class EnemyPickupTests
 	}
 
 	[Fact]
-	public void ActivatedByPlayerScoresOnceARoundAndColoursTheScene()
+	public void ActivatedByPlayerScoresOnceARoundAndColoursTheSceneWhichFadesBackOnlyIfSet()
 	{
 		ElvoniaTools et = Level.Start("title");
 		ColorChanger tint = null;
@@ -265,5 +269,12 @@ public class EnemyPickupTests
 		Assert.Equal(Color.red, tint.GetComponent<SpriteRenderer>().color);
 		pad.SendMessage("ElvoniaReset");
 		Assert.True(pad.startObject.activeSelf);
+
+		World.Run(1.5f);
+		Assert.Equal(Color.red, tint.GetComponent<SpriteRenderer>().color);
+		tint.fadeBack = true;
+		tint.SendMessage("ChangeColor", Color.green);
+		World.Run(3.2f);
+		Assert.Equal(Color.white, tint.GetComponent<SpriteRenderer>().color);
 	}
 }

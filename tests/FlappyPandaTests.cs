@@ -6,7 +6,7 @@ using Xunit;
 public class FlappyPandaTests
 {
 	[Fact]
-	public void FlappyAlienPlaysARoundFromTitleToGameOverAndRestarts()
+	public void FlappyAlienPlaysARoundWithAPauseToGameOverRestartsAndExits()
 	{
 		World.Reset();
 		Games.Play<FlappyAlien>("FlappyAlien", scene: c => Probe.Under(c));
@@ -25,6 +25,9 @@ public class FlappyPandaTests
 		Assert.Contains("Game", Games.Shown());
 		Assert.Contains("ElvoniaReset", probe.got);
 		Assert.Equal(4f, probe.scrollSpeed);
+		et.PauseGame(true);
+		Games.Press("Resume");
+		Assert.Equal("playing", et.state);
 
 		et.GameOver();
 		et.GameOver();
@@ -39,6 +42,9 @@ public class FlappyPandaTests
 		Assert.Equal(new[] { "Clicked Restart", "ElvoniaReset" }, probe.got.ToArray());
 		Games.control.BroadcastMessage("MoreGames");
 		Assert.Contains("moregames.example", Application.lastExternalEval);
+		World.Run(0.3f);
+		Games.Press("Exit");
+		Assert.True(Engine.quit);
 	}
 
 	[Fact]

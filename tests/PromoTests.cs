@@ -130,6 +130,7 @@ public class PromoTests
 		UILabel label = Instructions("Panda", i => i.instructions = new[] { "Hold to fly" });
 		ElvoniaTools et = Games.tools;
 		Assert.Equal("Hold to fly", label.text);
+		Assert.Equal("Hold to fly", et.instruction);
 
 		et.gamesPlayed = 1;
 		label.gameObject.SetActive(false);
@@ -169,6 +170,19 @@ public class PromoTests
 			label.gameObject.SetActive(true);
 			Assert.Equal(kept, Array.IndexOf(download.Split('\n'), label.text) >= 0);
 		}
+	}
+
+	[Fact]
+	public void SayingsSavedFromADownloadAreShownOnTheNextStart()
+	{
+		string saved = "one\ntwo\nthree\nfour\nfive\nsix";
+		UILabel label = Instructions("Knight", i =>
+		{
+			PlayerPrefs.SetString("lastDayChecked", today);
+			PlayerPrefs.SetString("newSayings", saved);
+		});
+		Assert.Contains(label.text, saved.Split('\n'));
+		Assert.Equal(saved, PlayerPrefs.GetString("newSayings"));
 	}
 
 	[Fact]

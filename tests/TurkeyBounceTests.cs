@@ -177,12 +177,20 @@ public class TurkeyBounceTests
 		World.Run(1.3f);
 		Assert.Equal(new[] { "Title" }, Games.Shown());
 
-		Games.Press("Share");
-		World.Run(1.3f);
+		et.productName = "Farm";
+		et.score = 7;
+		Games.Click("Share");
+		Assert.True(et.screenshot);
+		World.Run(1.9f);
+		Assert.False(et.screenshot);
+		Assert.Equal("Farm", ActivityView.lastSubject);
+		Assert.StartsWith("I just scored 7 ", ActivityView.lastText);
 		Assert.Equal(new[] { "Title" }, Games.Shown());
+		ActivityView.lastText = null;
 		Games.Press("ShareLogo");
 		World.Run(1f);
 		Assert.Equal(new[] { "Screenshot" }, Games.Shown());
+		Assert.NotNull(ActivityView.lastText);
 		World.Run(2.5f);
 		Assert.Contains("Title", Games.Shown());
 	}
@@ -213,12 +221,13 @@ public class TurkeyBounceTests
 	}
 
 	[Fact]
-	public void AGameOverPostsTheScoresAndStats()
+	public void AGameOverPostsTheScoresStatsAndAchievements()
 	{
 		Play();
 		ElvoniaTools et = Games.tools;
 		Games.Press("Tap");
 		et.AddStat("turkey", 4);
+		et.AddStat("chicken", 101);
 		et.score = 12;
 		et.GameOver();
 		World.Run(8f);
@@ -226,6 +235,7 @@ public class TurkeyBounceTests
 		Assert.Equal("gameOver", et.state);
 		Assert.Contains("GameOver", Games.Shown());
 		string[] posted = Kongregate.submitted.Select(s => s.Key + "=" + s.Value).ToArray();
-		Assert.Equal(new[] { "level1=12", "level=1", "score=12", "level=1", "turkey=4", "chicken=0", "mega_turkey=0", "currency=0" }, posted);
+		Assert.Equal(new[] { "level1=12", "level=1", "score=12", "level=1", "turkey=4", "chicken=101", "mega_turkey=0", "currency=0" }, posted);
+		Assert.Equal(new[] { "ACHIEVEMENT_ID_CHICKEN=100" }, Social.achievements.Select(a => a.Key + "=" + a.Value).ToArray());
 	}
 }

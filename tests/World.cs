@@ -18,6 +18,7 @@ static class World
 		Screen.height = 720;
 		UnityEngine.Random.InitState(7);
 		Kongregate.submitted.Clear();
+		Social.achievements.Clear();
 		Application.lastURL = null;
 		Application.lastExternalEval = null;
 	}

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the application, its prefs and log, input, screen and device,
-// resources, web requests and the platform's sign-in and leaderboard.
+// resources, web requests and the platform's sign-in, leaderboard and achievements.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -204,6 +204,15 @@ namespace UnityEngine
 		{
 			leaderboardShown++;
 			Debug.Log("Social: leaderboard shown");
+		}
+
+		/// <summary>The progress last reported for each achievement; the report always succeeds.</summary>
+		public static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+
+		public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
+		{
+			achievements[achievementID] = progress;
+			callback(true);
 		}
 	}
 
