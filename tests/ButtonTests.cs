@@ -51,7 +51,7 @@ public class ButtonTests
 	public void APressLocksEveryButtonForHalfASecond()
 	{
 		Probe probe = Start(("Play", 0, 0), ("Other", 100, 0));
-		Input.touchSupported = true;
+		Input.joystickNames = new[] { "Pad" };
 		World.Run(1.5f);
 
 		Games.PressButton(GameObject.Find("Play"));
@@ -92,6 +92,8 @@ public class ButtonTests
 		Engine.Step();
 		Input.SetKey(KeyCode.RightArrow, false);
 		Assert.Equal("Right", UICamera.selectedObject.name);
+		Assert.Equal(new Color(0.75f, 0.75f, 0.75f, 1), GameObject.Find("Right").GetComponent<UISprite>().color);
+		Assert.Equal(new Color(1, 1, 1, 1), GameObject.Find("Middle").GetComponent<UISprite>().color);
 
 		World.Run(0.6f);
 		Input.SetAxis("Vertical", 1);

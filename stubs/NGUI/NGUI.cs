@@ -88,7 +88,21 @@ public class UITweener : MonoBehaviour
 
 public static class UICamera
 {
-	public static GameObject selectedObject;
+	static GameObject selected;
+
+	// A new selection tells the object that loses it and the one that gains it.
+	public static GameObject selectedObject
+	{
+		get { return selected; }
+		set
+		{
+			if (selected == value) return;
+			GameObject was = selected;
+			selected = value;
+			Notify(was, "OnSelect", false);
+			Notify(value, "OnSelect", true);
+		}
+	}
 
 	public static void Notify(GameObject go, string funcName, object obj)
 	{
