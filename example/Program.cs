@@ -119,9 +119,13 @@ static class Program
 	// The buttons each menu offers, per game; every game also has Black, Fade, Splash and Game.
 	static string[][] MenuTable()
 	{
+		// The level games handle Restart on the title: its first press shows Start, later ones reload the level.
+		string[] title = { "Title", levelGame.Contains(game) ? "Restart" : "Start", "MoreGames", "ShowScores", "Music", "Cheats" };
+		if (game == "TurkeyBounce") title = title.Concat(new[] { "Upgrades", "Share" }).ToArray();
+		else if (levelGame.Contains(game)) title = title.Concat(new[] { "Street", "Hats" }).ToArray();
 		string[][] common =
 		{
-			new[] { "Title", "Start", "MoreGames", "ShowScores", "Music", "Cheats" },
+			title,
 			new[] { "Start", "Tap" },
 			new[] { "Pause", "Resume", "Exit" },
 			new[] { "Quit", "Resume", "Exit" },
@@ -179,7 +183,12 @@ static class Program
 		{
 			GameObject menu = Make(entry[0], menus.transform);
 			menu.AddComponent<UITweener>();
-			for (int b = 1; b < entry.Length; b++) Make(entry[b], menu.transform).AddComponent<eUIButton>();
+			for (int b = 1; b < entry.Length; b++)
+			{
+				eUIButton button = Make(entry[b], menu.transform).AddComponent<eUIButton>();
+				// FlappyAlien's MoreGames calls the controller's own method, as its scene sets it.
+				if (game == "FlappyAlien" && entry[b] == "MoreGames") button.actionMethod = "MoreGames";
+			}
 			if (entry[0] == "Start") Make("PadTap", menu.transform).AddComponent<CheckForPress>();
 		}
 		GameObject hud = Make("HUD", menus.transform, "Overlay");
