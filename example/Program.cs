@@ -119,7 +119,8 @@ static class Program
 	// The buttons each menu offers, per game; every game also has Black, Fade, Splash and Game.
 	static string[][] MenuTable()
 	{
-		// The level games handle Restart on the title: its first press shows Start, later ones reload the level.
+		// The level games handle Restart on the title: its first press shows Start, later ones
+		// reload the level.
 		string[] title = { "Title", levelGame.Contains(game) ? "Restart" : "Start", "MoreGames", "ShowScores", "Music", "Cheats" };
 		if (game == "TurkeyBounce") title = title.Concat(new[] { "Upgrades", "Share" }).ToArray();
 		else if (levelGame.Contains(game)) title = title.Concat(new[] { "Street", "Hats" }).ToArray();

@@ -83,6 +83,7 @@ public class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
+	// Nothing to rewind: the stand-in keeps no tween progress.
 	public void Reset() { }
 }
 
