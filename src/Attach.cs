@@ -18,6 +18,8 @@ public class Attach : MonoBehaviour {
 	public Transform collectObject;
 	
 	private Vector3 startPos;
+	private Quaternion startRot;
+	private Transform startParent;
 	private Rigidbody2D myRigidbody;
 	private Vector3 origScale;
 	
@@ -28,6 +30,8 @@ public class Attach : MonoBehaviour {
 	void Awake () {
 		elvoniaTools = FindObjectOfType(typeof(ElvoniaTools)) as ElvoniaTools;
 		startPos = transform.position;
+		startRot = transform.rotation;
+		startParent = transform.parent;
 		// The GameObject is renamed to objectID, which is also used in the pickup message.
 		transform.name = objectID;
 		origScale = transform.localScale;
@@ -46,14 +50,17 @@ public class Attach : MonoBehaviour {
 	}
 	
 	void ElvoniaReset() {
+		transform.parent = startParent;
 		transform.position = startPos;
+		transform.rotation = startRot;
+		transform.localScale = origScale;
 		myRigidbody.isKinematic = false;
 		myCollider.isTrigger = false;
 		state = "ready";
 	}
 
 	public void ThrowAttached () {
-		transform.parent = null;
+		transform.parent = startParent;
 		transform.localScale = origScale;
 		myRigidbody.isKinematic = false;
 		myCollider.isTrigger = false;

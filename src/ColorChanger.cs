@@ -26,7 +26,7 @@ public class ColorChanger : MonoBehaviour {
 		// changeSpeed seconds.
 		InvokeRepeating("UpdateColor",0.01f*changeSpeed,0.01f*changeSpeed);
 		CancelInvoke("ChangeBack");
-		// ChangeBack calls ChangeColor again, which schedules another ChangeBack.
+		// ChangeBack cancels the ChangeBack that its own ChangeColor schedules, so it fades back once.
 		if(fadeBack) Invoke("ChangeBack",changeSpeed*2.0f);
 	}
 	
@@ -40,5 +40,6 @@ public class ColorChanger : MonoBehaviour {
 	
 	void ChangeBack() {
 		ChangeColor(origColor);
+		CancelInvoke("ChangeBack");
 	}
 }

@@ -139,6 +139,7 @@ public class HalloweeenPlayer : MonoBehaviour {
 			if(elvoniaTools.startLives == 0) {
 				elvoniaTools.AddScore(-10);
 			}
+			StopCoroutine("LostLifeCR");
 			StartCoroutine("LostLifeCR");
 			 
 		} else {

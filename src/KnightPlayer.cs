@@ -147,6 +147,7 @@ public class KnightPlayer : MonoBehaviour {
 			} else {
 			}
 			BroadcastMessage ("Bounce", SendMessageOptions.DontRequireReceiver);
+			StopCoroutine("LostLifeCR");
 			StartCoroutine("LostLifeCR");
 		} else {
 			// no more lives, player DIES!

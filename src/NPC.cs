@@ -102,6 +102,7 @@ public class NPC : MonoBehaviour
 	{
 		//stop movement and checking
 		CancelInvoke("CheckForCollision");
+		CancelInvoke("Ready");
 		SpeedChange(0f);
 
 		state = "gameover";
@@ -305,6 +306,7 @@ public class NPC : MonoBehaviour
 		if (state != "dead")
 		{
 			CancelInvoke("CheckForCollision");
+			CancelInvoke("Ready");
 			state = "dead";
 
 			if (fallOnDie)
@@ -370,6 +372,7 @@ public class NPC : MonoBehaviour
 
 		if (myCollider) myCollider.enabled = true;
 		if (myColliderCircle) myColliderCircle.enabled = true;
+		myRigidbody.isKinematic = false;
 		startX = transform.position.x;
 		hits = 0;
 		if (state == "dead" && animator) animator.SetTrigger("reset");

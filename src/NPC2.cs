@@ -98,7 +98,7 @@ public class NPC2 : MonoBehaviour
 		}
 
 		//velocity close to 0? reset speed
-		if (Mathf.Abs(myRigidbody.velocity.x) != Mathf.Abs(startSpeed))
+		if (Mathf.Abs(myRigidbody.velocity.x) <= Mathf.Abs(startSpeed) * 0.9f)
 		{
 			SpeedChange(-1f * speed);
 		}

@@ -8,6 +8,7 @@ public class PandaPlayer : MonoBehaviour {
 
 	private Vector3 startPos;
 	private Quaternion startRot;
+	private Vector3 bodyStartPos;
 	
 	public Transform explodeObject;	
 	public CircleCollider2D myCollider;	
@@ -24,6 +25,7 @@ public class PandaPlayer : MonoBehaviour {
 		animator = GetComponentInChildren<Animator>();
 		if (animator){
 			playerGO = animator.gameObject;
+			bodyStartPos = playerGO.transform.localPosition;
 		}
 		startPos = transform.position;
 	}
@@ -128,8 +130,10 @@ public class PandaPlayer : MonoBehaviour {
 	
 	void ElvoniaReset(){
 		lastTrigger = null;
-		// Undoes the trigger mode that GameOver sets when there is no explodeObject.
+		// Undoes the trigger mode that GameOver sets when there is no explodeObject, and brings
+		// back the body that it moves off-screen when there is one.
 		myCollider.isTrigger = false;
+		if (playerGO) playerGO.transform.localPosition = bodyStartPos;
 	}
 
 	void GameOver(){

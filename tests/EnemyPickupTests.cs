@@ -44,6 +44,26 @@ public class EnemyPickupTests
 		Assert.Equal(1, Mathf.Abs(Body(npc).velocity.x));
 	}
 
+	[Theory]
+	[InlineData("LevelWon")]
+	[InlineData("Collected")]
+	public void AWaitingNpcStaysStillOnceTheLevelIsWonOrItDiesAndIsDynamicWhenReused(string end)
+	{
+		Level.Start();
+		NPC npc = Npc(Vector3.zero, n => { n.range = 3; n.fallOnDie = false; });
+		World.Run(1f);
+		npc.transform.position = new Vector3(-3.1f, 0, 0);
+		Engine.Step();
+		npc.transform.position = new Vector3(3.1f, 0, 0);
+		Engine.Step();
+		npc.SendMessage(end, npc.gameObject);
+		npc.transform.position = Vector3.zero;
+		World.Run(3.1f);
+		Assert.Equal(0, Body(npc).velocity.x);
+		npc.SendMessage("ElvoniaReset");
+		Assert.False(Body(npc).isKinematic);
+	}
+
 	[Fact]
 	public void ANpcThatNeverFallsTurnsAtALedge()
 	{
@@ -132,6 +152,9 @@ public class EnemyPickupTests
 		body.transform.position = new Vector3(-2.5f, 0, 0);
 		Engine.Step();
 		Assert.Equal(1, Body(body.transform).velocity.x);
+		Body(body.transform).velocity = new Vector2(0.95f, 0);
+		Engine.Step();
+		Assert.Equal(0.95f, Body(body.transform).velocity.x);
 
 		body.SendMessage("Collected");
 		Assert.Equal(10, et.score);
@@ -187,9 +210,10 @@ public class EnemyPickupTests
 		Transform head = World.Make("Head", World.Make("Body", player.transform).transform).transform;
 		head.position = new Vector3(0, 2, 0);
 		Attach hat = null;
+		Transform level = World.Make("Level").transform;
 		Engine.Build(() =>
 		{
-			GameObject go = World.Make("Pickup");
+			GameObject go = World.Make("Pickup", level);
 			go.AddComponent<Rigidbody2D>();
 			go.AddComponent<PolygonCollider2D>();
 			hat = go.AddComponent<Attach>();
@@ -197,10 +221,12 @@ public class EnemyPickupTests
 			hat.attachToObjectNamed = "Head";
 			hat.offset = new Vector3(0, 0.5f, 0);
 			hat.delayBeforeActive = 0.5f;
+			hat.angle = 30;
+			hat.scale = new Vector3(2, 2, 2);
 		});
 		Assert.Equal("Top_Hat", hat.name);
 		hat.SendMessage("Collected", player);
-		Assert.Null(hat.transform.parent);
+		Assert.Same(level, hat.transform.parent);
 
 		World.Run(0.6f);
 		hat.SendMessage("Collected", player);
@@ -210,13 +236,20 @@ public class EnemyPickupTests
 		Assert.Equal("The Top Hat", GameObject.Find("OnscreenScore(Clone)").GetComponent<TextMesh>().text);
 
 		player.BroadcastMessage("ThrowAttached");
-		Assert.Null(hat.transform.parent);
+		Assert.Same(level, hat.transform.parent);
 		Assert.False(hat.GetComponent<PolygonCollider2D>().isTrigger);
 		hat.SendMessage("Collected", player);
-		Assert.Null(hat.transform.parent);
+		Assert.Same(level, hat.transform.parent);
 		World.Run(1.1f);
 		hat.SendMessage("Collected", player);
 		Assert.Same(head, hat.transform.parent);
+
+		// A reset before the throw puts it back where it started, as it was.
+		player.BroadcastMessage("ElvoniaReset");
+		Assert.Same(level, hat.transform.parent);
+		Assert.Equal(Vector3.zero, hat.transform.position);
+		Assert.Equal(Vector3.one, hat.transform.localScale);
+		Assert.Equal(0, hat.transform.eulerAngles.z, 3);
 	}
 
 	[Fact]
@@ -276,5 +309,9 @@ public class EnemyPickupTests
 		tint.SendMessage("ChangeColor", Color.green);
 		World.Run(3.2f);
 		Assert.Equal(Color.white, tint.GetComponent<SpriteRenderer>().color);
+		// It fades back once, and leaves a colour set later alone.
+		tint.GetComponent<SpriteRenderer>().color = Color.green;
+		World.Run(3f);
+		Assert.Equal(Color.green, tint.GetComponent<SpriteRenderer>().color);
 	}
 }

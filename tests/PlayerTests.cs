@@ -35,7 +35,12 @@ public class PlayerTests
 		et.lives = 2;
 		Level.Touch(player, World.Make("Spikes2", null, "Damage"));
 		Assert.Equal(1, et.lives);
-		Level.Touch(player, World.Make("Spikes3", null, "Damage"));
+		World.Run(1f);
+		GameObject spikes = World.Make("Spikes3", null, "Damage");
+		Level.Touch(player, spikes);
+		World.Run(0.9f);
+		// The second hit started the blink again, so the third still finds the player blinking.
+		Level.Touch(player, spikes);
 		Assert.Equal(1, et.lives);
 		World.Run(2f);
 		Assert.True(player.transform.GetChild(0).gameObject.activeSelf);
@@ -76,6 +81,11 @@ public class PlayerTests
 		GameObject player = Level.Body("Player", Vector3.zero, "Player", "Player", typeof(KnightPlayer));
 		GameObject enemy = Level.Body("Orc", new Vector3(0, 0.5f, 0), "Enemy", null);
 		Engine.Build(() => enemy.AddComponent<NPC>().attackHP = 2);
+		Level.Touch(player, enemy);
+		Assert.Equal(1, et.lives);
+		World.Run(0.2f);
+		Level.Touch(player, enemy);
+		World.Run(0.1f);
 		Level.Touch(player, enemy);
 		Assert.Equal(1, et.lives);
 
@@ -161,5 +171,11 @@ public class PlayerTests
 			Level.Touch(player, World.Make(tag, null, tag));
 			Assert.Equal("gameOver", et.state);
 		}
+		Transform art = player.transform.GetChild(0);
+		Vector3 artAt = art.localPosition;
+		player.GetComponent<PandaPlayer>().explodeObject = Engine.Prefab("Boom").transform;
+		player.SendMessage("GameOver");
+		player.SendMessage("ElvoniaReset");
+		Assert.Equal(artAt, art.localPosition);
 	}
 }
