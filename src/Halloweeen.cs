@@ -350,6 +350,8 @@ public class Halloweeen : MonoBehaviour {
 	void LoadNextLevel() {
 		levelID++;
 		if(levelID >= levels.Length) {
+			// Back on the last level, so Restart replays it.
+			levelID = levels.Length - 1;
 			gameObject.BroadcastMessage("ShowMenu", "GameOver", SendMessageOptions.DontRequireReceiver);
 		}
 		else {

@@ -328,6 +328,8 @@ public class Knight : MonoBehaviour {
 		// Past the last level the game ends instead of wrapping around.
 		if( levelID >= levels.Length ) {
 			// you ae done!
+			// Back on the last level, so Restart replays it.
+			levelID = levels.Length - 1;
 			gameObject.BroadcastMessage("ShowMenu", "GameOver", SendMessageOptions.DontRequireReceiver);
 		} else {
 			LoadGameLevel( levelID );

@@ -134,8 +134,8 @@ public class Menu : MonoBehaviour
 		}
 		else {
 			// Waits until the target finishes hiding, so a menu being hidden is not shown again
-			// mid-tween.
-			while ( tMenu.gameObject.activeSelf ) {
+			// mid-tween. The current menu is never being hidden, so it is not waited for.
+			while ( tMenu.gameObject.activeSelf && currentMenu != thisMenu ) {
 				yield return null;
 			}
 		}

@@ -517,6 +517,8 @@ public class TurkeyBounce : MonoBehaviour
 	{
 		levelID++;
 		if (levelID >= levels.Length) {
+			// Back on the last level, so Restart replays it.
+			levelID = levels.Length - 1;
 			gameObject.BroadcastMessage("ShowMenu", "GameOver", SendMessageOptions.DontRequireReceiver);
 		} else {
 			LoadGameLevel(levelID);

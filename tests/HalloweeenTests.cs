@@ -189,6 +189,12 @@ public class HalloweeenTests
 		World.Run(1f);
 		Assert.Equal("HalloweeenLevel3", Application.loadedLevelName);
 		Assert.Equal(3, loads);
+
+		// Past the last level Restart replays it.
+		Games.control.SendMessage("LoadNextLevel");
+		Games.Press("Restart");
+		World.Run(1f);
+		Assert.Equal(4, loads);
 	}
 
 	[Fact]
@@ -347,5 +353,13 @@ public class HalloweeenTests
 		Assert.Equal(120, et.score);
 		Assert.Equal(14, et.level);
 		Assert.Contains("AwardItem", Games.Shown());
+
+		for (int i = 0; i < 3; i++) Games.control.SendMessage("LoadNextLevel");
+		World.Run(1.3f);
+		Assert.Contains("GameOver", Games.Shown());
+		int before = loads;
+		Games.Press("Restart");
+		World.Run(1f);
+		Assert.Equal(before + 1, loads);
 	}
 }

@@ -68,6 +68,12 @@ public class MenuTests
 		World.Run(2f);
 		Assert.Equal(new[] { "GameOver" }, Games.Shown());
 		Assert.False(et.menuLocked);
+
+		// The menu already shown fades in again.
+		Games.control.BroadcastMessage("ShowMenuFade", "GameOver");
+		World.Run(3.1f);
+		Assert.Equal(new[] { "GameOver" }, Games.Shown());
+		Assert.False(et.menuLocked);
 	}
 
 	[Fact]

@@ -56,6 +56,13 @@ public class TurkeyBounceTests
 		Assert.Equal("CameraSize 6", probe.got.Last());
 		Assert.Contains("CameraFocus 0,2", probe.got);
 		Assert.Contains("Start", Games.Shown());
+
+		// Past the last level Restart loads it again.
+		GameObject loaded = GameObject.Find("Scenery");
+		Games.control.SendMessage("LoadNextLevel");
+		Games.Press("Restart");
+		World.Run(1f);
+		Assert.False(loaded);
 	}
 
 	[Fact]
