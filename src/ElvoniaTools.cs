@@ -263,8 +263,8 @@ public class ElvoniaTools : MonoBehaviour
 	
 	void Update()
 	{
-		//only pause if we are playing
-		if(state != "playing")return;
+		//only pause if we are playing, and unpause if we are paused
+		if(state != "playing" && state != "paused")return;
 		
 		//don't accept pause button for 1 second after last click
 		if(Time.realtimeSinceStartup-pauseTimer<1) return;

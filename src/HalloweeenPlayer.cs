@@ -111,7 +111,7 @@ public class HalloweeenPlayer : MonoBehaviour {
 		}
 		playerGO.SetActive(true);
 		
-		state = "ready";
+		if(state == "blink") state = "ready";
 	}
 	
 	void PlayerFall() {

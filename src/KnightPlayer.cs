@@ -105,7 +105,7 @@ public class KnightPlayer : MonoBehaviour {
 	private IEnumerator LostLifeCR() {
 		float done = Time.realtimeSinceStartup + 0.25f;
 		while(Time.realtimeSinceStartup < done) { yield return null; }
-		state = "ready";
+		if (state == "blink") state = "ready";
 	}
 	
 	private void ShowSpriteRenderer ( GameObject myGO, bool turnOn ) {

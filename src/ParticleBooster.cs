@@ -7,7 +7,7 @@ using UnityEngine;
 public class ParticleBooster : MonoBehaviour
 {
 
-	private int emissionRate;
+	private float emissionRate;
 
 	void Start()
 	{
@@ -17,7 +17,7 @@ public class ParticleBooster : MonoBehaviour
 	void Update()
 	{
 		//slow down our trail countdown
-		emissionRate -= Mathf.RoundToInt(300 * Time.deltaTime);
+		emissionRate -= 300 * Time.deltaTime;
 		// Clamped because the per-frame subtraction would otherwise drive the rate negative.
 		if (emissionRate < 0) emissionRate = 0;
 

@@ -107,19 +107,16 @@ public class PromoControl : MonoBehaviour
 			}
 			else
 			{
-				// Expected format is amount|url|offer|no|yes; any other field count is dropped
-				// silently.
+				// Expected format is amount|url|offer|no|yes; any other field count, or an amount
+				// that is not a number, is dropped silently.
 				string[] tempArray = rawText.Split("|"[0]);
 
-				if (tempArray.Length != 5)
+				if (tempArray.Length != 5 || !int.TryParse(tempArray[0], out amount))
 				{
 					PromoDone();
 				}
 				else
 				{
-					// int.Parse throws on a non-numeric first field, ending the coroutine with
-					// status stuck at "loading".
-					amount = int.Parse(tempArray[0]);
 					offerURL = tempArray[1];
 					offer = string.Empty + tempArray[2];
 					noString = tempArray[3];
