@@ -85,7 +85,7 @@ public class HopAnalog2D:MonoBehaviour {
 				// Cleared so the hold branch reseeds from the live velocity.
 				jumpSpeed = 0;
 			}
-		} else if(pressKey == myKey && pressHold && jumpCharge > 1) {
+		} else if(pressKey == myKey && pressHold) {
 				float elapTime = Time.time - pressTimer;
 				if(elapTime > maxJumpTime && elapTime < maxJumpTime * 4f){
 					if(jumpSpeed == 0){
@@ -310,6 +310,7 @@ public class HopAnalog2D:MonoBehaviour {
 		releaseTimer = 0;
 		// Pretends the Right key was just pressed, letting a held press stretch the rebound.
 		pressKey = "Right";
+		jumpSpeed = 0;
 		mySpeed = startSpeed;
 		// Rebound takes the last vertical speed clamped to 10..50; falling at 30 rebounds at 30,
 		// at 4 rebounds at 10.
