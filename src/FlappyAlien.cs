@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 public class FlappyAlien : MonoBehaviour {
 
@@ -18,7 +17,6 @@ public class FlappyAlien : MonoBehaviour {
 	}
 
 	private bool buttonReady = true;
-	private static Dictionary<string, int> bx;
 
 	/// <summary>
 	/// Every accepted click, even an unknown name, locks input for half a second.
