@@ -269,7 +269,7 @@ public class HopAnalog2D:MonoBehaviour {
 		startPoint = transform.position + new Vector3(-0.2f,0f,0f);
 		endPoint = startPoint + new Vector3(0f,-.6f,0f);
 		Debug.DrawLine(startPoint, endPoint, Color.red);
-		RaycastHit2D checkHit = Physics2D.Linecast (startPoint, endPoint, (int)myLayerMask);
+		RaycastHit2D checkHit = Physics2D.Linecast (startPoint, endPoint, myLayerMask);
 		inAir = true;
 		if (checkHit) {
 			Grounded();
@@ -277,14 +277,14 @@ public class HopAnalog2D:MonoBehaviour {
 			startPoint = transform.position + new Vector3(0f,0f,0f);
 			endPoint = startPoint + new Vector3(0f,-.6f,0f);
 			Debug.DrawLine(startPoint, endPoint, Color.yellow);
-			checkHit = Physics2D.Linecast (startPoint, endPoint, (int)myLayerMask);
+			checkHit = Physics2D.Linecast (startPoint, endPoint, myLayerMask);
 			if (checkHit) {
 				Grounded();
 			} else {
 				startPoint = transform.position + new Vector3(0.2f,0f,0f);
 				endPoint = startPoint + new Vector3(0f,-.6f,0f);
 				Debug.DrawLine(startPoint, endPoint, Color.green);
-				checkHit = Physics2D.Linecast (startPoint, endPoint, (int)myLayerMask);
+				checkHit = Physics2D.Linecast (startPoint, endPoint, myLayerMask);
 				if (checkHit) {
 					Grounded();
 				}

@@ -359,9 +359,9 @@ public class TurkeyBounce : MonoBehaviour
 	void SetXPLevels ()
 	{
 		if (elvoniaTools.level > xpMultipliers.Length) {
-			elvoniaTools.xpMult = (float)xpMultipliers[xpMultipliers.Length - 1] / 100f;
+			elvoniaTools.xpMult = xpMultipliers[xpMultipliers.Length - 1] / 100f;
 		} else {
-			elvoniaTools.xpMult = (float)xpMultipliers[elvoniaTools.level - 1] / 100f;
+			elvoniaTools.xpMult = xpMultipliers[elvoniaTools.level - 1] / 100f;
 		}
 	}
 	

@@ -19,7 +19,7 @@ public class UIBuyItemSpriteSwapper : UIBuyItem {
 		Rect r = sprite.rect;
 		float actualSize = Mathf.Max(r.width, r.height);
 
-		float sizeMod = (float)size/(float)actualSize;
+		float sizeMod = size/actualSize;
 		
 		displaySprite.width = Mathf.RoundToInt(sizeMod * r.width);
 		displaySprite.height = Mathf.RoundToInt(sizeMod * r.height);
