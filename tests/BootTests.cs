@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 1: boot and saved progress.
+// Boot and saved progress.
 public class BootTests
 {
 	class PromoProbe : MonoBehaviour

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 3: buttons and taps.
+// Buttons and taps.
 public class ButtonTests
 {
 	// Buttons under the Title menu, shown; the probe under GameControl receives what they send.

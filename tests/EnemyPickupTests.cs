@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 17 and 18: enemies and collectables.
+// Enemies and collectables.
 public class EnemyPickupTests
 {
 	static NPC Npc(Vector3 at, System.Action<NPC> set)

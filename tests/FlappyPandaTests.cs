@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4 and 5: the FlappyAlien and Panda flows.
+// The FlappyAlien and Panda flows.
 public class FlappyPandaTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6 and 7: the Halloweeen and Knight flows.
+// The Halloweeen and Knight flows.
 public class HalloweeenTests
 {
 	static readonly string[] levels = { "Level1", "Level2", "Level3" };

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 22: show and hide helpers.
+// Show and hide helpers.
 public class HelperTests
 {
 	[Fact]

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 14 and 15: jumping and hopping players.
+// Jumping and hopping players.
 public class JumpHopTests
 {
 	static void Hold(KeyCode key, float seconds = 0.05f)

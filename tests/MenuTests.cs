@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 2: menus.
+// Menus.
 public class MenuTests
 {
 	static Menu Start()

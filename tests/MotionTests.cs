@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 20 and 21: scrolling, motion and cameras.
+// Scrolling, motion and cameras.
 public class MotionTests
 {
 	[Fact]

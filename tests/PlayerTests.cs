@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 16: player collisions.
+// Player collisions.
 public class PlayerTests
 {
 	static GameObject Pickup(string name, Vector3 at, string tag = "Pickup")

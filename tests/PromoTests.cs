@@ -3,7 +3,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Jobs 23, 24 and 27: the promo offer, sayings and instructions, language selection.
+// The promo offer, sayings and instructions, language selection.
 public class PromoTests
 {
 	const string offerPath = "/promo/demo-web/appoffer.txt", iconPath = "/promo/demo-web/appicon.png";

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 10: score, multiplier and HUD.
+// Score, multiplier and HUD.
 public class ScoreTests
 {
 	static GameObject clockObject;

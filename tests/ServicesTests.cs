@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11, 12, 13, 25 and 26: XP and levels, pause, sound, links and ads, screenshot share.
+// XP and levels, pause, sound, links and ads, screenshot share.
 public class ServicesTests
 {
 	static readonly AudioClip xpSound = new AudioClip("xp"), levelUp = new AudioClip("levelup");

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 9: the shop, hats, upgrades and item levels.
+// The shop, hats, upgrades and item levels.
 public class ShopTests
 {
 	static readonly AudioClip abort = new AudioClip("abort"), buy = new AudioClip("buy");

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Job 19: spawning and growing.
+// Spawning and growing.
 public class SpawnTests
 {
 	[Fact]

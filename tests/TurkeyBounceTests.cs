@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 8: the TurkeyBounce flow.
+// The TurkeyBounce flow.
 public class TurkeyBounceTests
 {
 	static Probe Play(int level = 1)
